@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class TimeManager : MonoBehaviour
+{
+	private int timer;
+	private int timerFrame = 0;
+    private const int fps = 60;	//フレームレート
+	private const int timeLimit = 120;	//制限時間
+
+	[SerializeField] private PhotonView MyPhotonView;
+
+	// Use this for initialization
+	void Start()
+	{
+        // Sent to all, this client included, so every running instance starts at 120.
+        MyPhotonView.RPC("SyncTimer", PhotonTargets.All, timeLimit);
+	}
+
+	// Update is called once per frame
+	void Update()
+	{
+		// timerFrame starts at 0, so the first frame already takes 120 to 119; the count assumes
+		// 60 frames per second.
+		if (timerFrame % fps == 0)//60で約1秒
+        {
+            timer--;
+        }
+
+		timerFrame++;
+	}
+
+	public int RemainingTimer(){return timer;}
+
+    [PunRPC]
+    private void SyncTimer(int value)
+    {
+        timer = value;
+    }
+}
