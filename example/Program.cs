@@ -7,6 +7,7 @@ using Object = UnityEngine.Object;
 
 Scenes.Register();
 UnityEngine.SceneManagement.SceneManager.LoadScene("Matching");
+Engine.Frame();
 
 // Without Enter in a terminal.
 var keys = new ConcurrentQueue<char>();
@@ -18,6 +19,7 @@ new Thread(() =>
 
 var clock = Stopwatch.StartNew();
 string shown = null;
+long printed = -30;
 for (long frame = 1; ; frame++, clock.Restart())
 {
     if (keys.TryDequeue(out char key))
@@ -29,13 +31,15 @@ for (long frame = 1; ; frame++, clock.Restart())
         if (key == 'd') Input.mouseX = 1;
     }
     Engine.Frame();
-    if (frame % 30 == 0)
+    string screen = string.Join(" | ", new[] { Engine.Scene }
+        .Concat(Object.FindObjectsOfType<Text>().Select(t => t.text))
+        .Concat(Object.FindObjectsOfType<TakeCheese>().Select(p => $"{p.gameObject.name} {p.transform.position} {Math.Atan2(p.transform.forward.x, p.transform.forward.z) * 180 / Math.PI:F0}°"))
+        .Concat(Object.FindObjectsOfType<Cheese>().Select(c => $"{c.gameObject.name} {c.transform.position}")));
+    // When it changed, at most twice a second.
+    if (screen != shown && frame >= printed + 30)
     {
-        string screen = string.Join(" | ", new[] { Engine.Scene }
-            .Concat(Object.FindObjectsOfType<Text>().Select(t => t.text))
-            .Concat(Object.FindObjectsOfType<TakeCheese>().Select(p => $"{p.gameObject.name} {p.transform.position} {Math.Atan2(p.transform.forward.x, p.transform.forward.z) * 180 / Math.PI:F0}°"))
-            .Concat(Object.FindObjectsOfType<Cheese>().Select(c => $"{c.gameObject.name} {c.transform.position}")));
-        if (screen != shown) Console.WriteLine(shown = screen);
+        Console.WriteLine(shown = screen);
+        printed = frame;
     }
     // As Unity's frame rate, without catching up.
     Thread.Sleep(Math.Max(0, 1000 / 60 - (int)clock.ElapsedMilliseconds));
