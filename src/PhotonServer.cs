@@ -30,7 +30,7 @@ public class PhotonServer : MonoBehaviour
 
     public static int InRoomPlayerCount()
     {
-        return PhotonNetwork.room.PlayerCount;
+        return PhotonNetwork.inRoom ? PhotonNetwork.room.PlayerCount : 0;
     }
 
     public static int ServerPlayerCount()
@@ -55,7 +55,7 @@ public class PhotonServer : MonoBehaviour
 
 		// MaxPlayers is a byte, so playerCount should be 0–255; the cast keeps only the low 8 bits
 		// of anything larger.
-		PhotonNetwork.CreateRoom(tRoomName, new RoomOptions() { MaxPlayers = (byte)playerCount }, null);
+		PhotonNetwork.CreateRoom(tRoomName, new RoomOptions() { MaxPlayers = (byte)playerCount, IsVisible = tRoomName == roomName }, null);
     }
 
     public void RandomEnter()

@@ -3,7 +3,7 @@ using UnityEngine;
 public class TimeManager : MonoBehaviour
 {
 	private int timer;
-	private int timerFrame = 0;
+	private float timerFrame = 0;
     private const int fps = 60;	//フレームレート
 	private const int timeLimit = 120;	//制限時間
 
@@ -19,14 +19,15 @@ public class TimeManager : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		// timerFrame starts at 0, so the first frame already takes 120 to 119; the count assumes
-		// 60 frames per second.
-		if (timerFrame % fps == 0)//60で約1秒
+		// timerFrame starts at 0, so the first frame already takes 120 to 119; it runs on
+		// Time.deltaTime, counted in 60ths of a second.
+		if (timerFrame <= 0)//60で約1秒
         {
             timer--;
+            timerFrame += fps;
         }
 
-		timerFrame++;
+		timerFrame -= Time.deltaTime * fps;
 	}
 
 	public int RemainingTimer(){return timer;}

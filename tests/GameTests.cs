@@ -8,7 +8,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The engine and PhotonNetwork are static: one test at a time, each with its own Cloud; a second player is the example.
+// One test at a time (the engine is static), each with its own Cloud; a second player is the example.
 public class GameTests : IDisposable
 {
     readonly StringWriter log = new();
@@ -30,6 +30,7 @@ public class GameTests : IDisposable
     {
         processes.ForEach(p => p.Kill(true));
         PhotonNetwork.Disconnect();
+        Time.deltaTime = 1 / 60f;
         foreach (var script in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
             UnityEngine.Object.Destroy(script.gameObject);
         SceneManager.LoadScene("mainMenu");
@@ -98,6 +99,7 @@ public class GameTests : IDisposable
     {
         Joined();
         Assert.Equal(1, PlayerStatus.ID);
+        Assert.DoesNotContain("Exception", log.ToString());
         Start("Example");
         Until(() => PhotonServer.InRoomPlayerCount() == 2);
     }
@@ -149,6 +151,9 @@ public class GameTests : IDisposable
         Assert.Equal("Timer : 120", Text("TimerText"));
         Frames(1);
         Assert.Equal("Timer : 119", Text("TimerText"));
+        Time.deltaTime = 1 / 30f;
+        Frames(31);
+        Assert.Equal("Timer : 118", Text("TimerText"));
     }
 
     [Fact]
@@ -242,6 +247,9 @@ public class GameTests : IDisposable
             Until(() => PhotonNetwork.inRoom);
             Assert.Equal(name, PhotonNetwork.room.Name);
             Assert.Equal(3, PhotonNetwork.room.MaxPlayers);
+            Thread.Sleep(500);
+            Frames(2);
+            Assert.Equal(password == null, PhotonNetwork.GetRoomList().Any());
             PhotonNetwork.Disconnect();
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for PUN classic's client and its network peer, playing against the Cloud stand-in in stubs/PhotonCloud.
+// Stand-in for PUN classic's client and its network peer; its server is stubs/PhotonCloud.
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.IO;
@@ -46,7 +46,7 @@ public static class PhotonNetwork
 	// A null name lets the server choose one; MaxPlayers 0 means no limit.
 	public static void CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
 	{
-		peer?.Send("create", roomName ?? "", roomOptions?.MaxPlayers ?? 0);
+		peer?.Send("create", roomName ?? "", roomOptions?.MaxPlayers ?? 0, roomOptions?.IsVisible ?? true);
 	}
 
 	public static void JoinRandomRoom() => peer?.Send("random");
@@ -116,9 +116,6 @@ public static class PhotonNetwork
 			case "joinfail":
 				SendMonoMessage("OnPhotonRandomJoinFailed", null);
 				break;
-			case "createfail":
-				Debug.LogWarning("CreateRoom failed: " + f[1] + " is taken");
-				break;
 			case "inst":
 				Create(f[1], int.Parse(f[2]), new Vector3(F(f[3]), F(f[4]), F(f[5])), new Quaternion(F(f[6]), F(f[7]), F(f[8]), F(f[9])), false);
 				break;
@@ -162,7 +159,7 @@ public class RoomInfo
 }
 
 public class Room : RoomInfo { }
-public class RoomOptions { public byte MaxPlayers; }
+public class RoomOptions { public byte MaxPlayers; public bool IsVisible = true; }
 public class TypedLobby { }
 public class PhotonPlayer { }
 public class PhotonStream { }

@@ -46,17 +46,16 @@ void Handle(Player p, string line)
     string[] f = line.Split('\t');
     if (f[0] == "random" && p.Room == null)
     {
-        var room = rooms.FirstOrDefault(r => r.Max == 0 || r.Players.Count < r.Max);
+        var room = rooms.FirstOrDefault(r => r.Visible && (r.Max == 0 || r.Players.Count < r.Max));
         if (room != null) Join(p, room);
         else p.Send("joinfail");
     }
     else if (f[0] == "create" && p.Room == null)
     {
         string name = f[1] == "" ? Guid.NewGuid().ToString() : f[1];
-        if (rooms.Any(r => r.Name == name)) p.Send("createfail", name);
-        else
+        if (rooms.All(r => r.Name != name))
         {
-            var room = new Room(name, int.Parse(f[2]));
+            var room = new Room(name, int.Parse(f[2]), f[3] == "True");
             rooms.Add(room);
             Join(p, room);
         }
@@ -72,7 +71,6 @@ void Join(Player p, Room room)
 {
     room.Players.Add(p);
     p.Room = room;
-    Console.WriteLine($"player {p.Id} joined room {room.Name}");
     Tell(room);
     foreach (var other in room.Players)
         if (other != p) other.Send("player", p.Id);
@@ -85,7 +83,6 @@ void Leave(Player p)
     if (room == null) return;
     room.Players.Remove(p);
     p.Room = null;
-    Console.WriteLine($"player {p.Id} left room {room.Name}");
     if (room.Players.Count == 0) rooms.Remove(room);
     else Tell(room);
 }
@@ -99,15 +96,13 @@ void Tell(Room room)
 
 void Lobby()
 {
-    string line = string.Join("\t", rooms.Select(r => $"{r.Name}\t{r.Players.Count}\t{r.Max}").Prepend(players.Count + "").Prepend("lobby"));
+    string line = string.Join("\t", rooms.Where(r => r.Visible).Select(r => $"{r.Name}\t{r.Players.Count}\t{r.Max}").Prepend(players.Count + "").Prepend("lobby"));
     foreach (var player in players)
         player.Send(line);
 }
 
-class Room(string name, int max)
+record Room(string Name, int Max, bool Visible)
 {
-    public string Name = name;
-    public int Max = max;
     public List<Player> Players = new();
 }
 

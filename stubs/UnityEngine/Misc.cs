@@ -17,11 +17,11 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float deltaTime => 1 / 60f;
+		public static float deltaTime = 1 / 60f;
 		public static int frameCount { get; internal set; }
 	}
 
-	// The stand-in's input for one frame: keys held, keys pressed and Mouse X.
+	// The stand-in's input for one frame.
 	public static class Input
 	{
 		public static readonly HashSet<KeyCode> held = new(), pressed = new();

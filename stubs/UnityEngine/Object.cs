@@ -3,7 +3,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	// The stand-in's own part: the scene table, the frame step and the scene loaded.
+	// The stand-in's own part.
 	public static class Engine
 	{
 		public static readonly Dictionary<string, Action> Scenes = new();
@@ -51,7 +51,6 @@ namespace UnityEngine
 		}
 	}
 
-	// Lower orders run first; 0 when not given.
 	public class DefaultExecutionOrder : Attribute
 	{
 		public int order { get; }

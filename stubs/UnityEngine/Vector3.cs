@@ -15,10 +15,8 @@ namespace UnityEngine
 		public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
 		public Vector3 normalized => Normalize(this);
 
-		// Too short a vector gives zero.
 		public static Vector3 Normalize(Vector3 v) => v.magnitude > 1e-5f ? v * (1 / v.magnitude) : zero;
 
-		// Degrees, 0 to 180.
 		public static float Angle(Vector3 a, Vector3 b)
 		{
 			float d = a.magnitude * b.magnitude;
