@@ -6,13 +6,13 @@ using UnityEngine;
 /// </summary>
 public class PhotonServer : MonoBehaviour
 {
-    const string nextScene = ("mainMenu");
+    const string nextScene = "mainMenu";
 
     /// <summary>
     /// Set true on connecting and on joining a room; whenever Update sees it false, the connection
     /// is dropped and this object destroyed.
     /// </summary>
-    static bool isServer = false;
+    static bool isConnected = false;
     private void Awake()
     {
         DontDestroyOnLoad(this.gameObject);
@@ -20,7 +20,7 @@ public class PhotonServer : MonoBehaviour
 
     public static void ServerConnectFlag(bool isConnect)
     {
-        isServer = isConnect;
+        isConnected = isConnect;
     }
 
     public static bool ConfirmMasterClient()
@@ -72,7 +72,6 @@ public class PhotonServer : MonoBehaviour
         }
         else
         {
-            GameObject obj = null;
             foreach (RoomInfo room in rooms)
             {
             }
@@ -82,7 +81,7 @@ public class PhotonServer : MonoBehaviour
     private void ConnectServer()
     {
         PhotonNetwork.ConnectUsingSettings(null);
-        isServer = true;
+        isConnected = true;
         Debug.Log("Photon Connnect Process!!");
     }
 
@@ -112,7 +111,7 @@ public class PhotonServer : MonoBehaviour
         Debug.Log(ServerRoomCount());
         InRoomPlayerCount();
 
-        if (!isServer)
+        if (!isConnected)
         {
             DisconnectServer();
         }
@@ -154,7 +153,7 @@ public class PhotonServer : MonoBehaviour
 
     void OnJoinedRoom()
     {
-        isServer = true;
+        isConnected = true;
         Debug.Log("Joined Room!");
 
 		//プレイヤーID取得
@@ -176,5 +175,5 @@ public class PhotonServer : MonoBehaviour
     {
         Debug.Log("Left Player!!");
     }
-    #endregion PhtonCallBack
+    #endregion Photon Callback
 }
