@@ -17,7 +17,7 @@ public class GameManager : MonoBehaviour
 		// With two players, ID 1 gives index 1 (Rabbit) and ID 2 gives index 0 (Cat), so each
 		// client spawns a different prefab.
 		int playerIndex = ( PlayerStatus.ID + turn ) % PhotonServer.InRoomPlayerCount();
-		GameObject obj = PhotonNetwork.Instantiate( instanceList[playerIndex], new Vector3( 0.0f, 0.0f, 0.0f ), Quaternion.identity, 0);//モデル生成
+		PhotonNetwork.Instantiate( instanceList[playerIndex], Vector3.zero, Quaternion.identity, 0);//モデル生成
 	}
 	
 	// Update is called once per frame
